@@ -116,8 +116,8 @@ namespace Brimeria
         }
         public void SetRainbowSpeed(byte ledCount, byte speed)
         {
-            // Same steps as SetRainbowBrightness without the brightness write: mode 0 to 0x10,
-            // ledCount to 0x27, then 0 to 0x0F.
+            // Same steps as SetRainbowBrightness with speed in place of brightness: mode 0 to
+            // 0x10, ledCount to 0x27, speed to 0x13, then 0 to 0x0F.
             try
             {
                 OpenDeviceFile();
@@ -136,6 +136,13 @@ namespace Brimeria
                 Marshal.WriteByte(ptr, register);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 logger.Info("SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1)");
+                Marshal.FreeHGlobal(ptr);
+
+                //Speed
+                register = speed;
+                ptr = Marshal.AllocHGlobal(1);
+                Marshal.WriteByte(ptr, register);
+                SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //4//config 15

@@ -1188,8 +1188,8 @@ typeof(MainWindow));
 
         /// <summary>
         /// Buckets the 0–100 bar value into device levels in steps of 10: 0–9.99 gives 1, 40–49.99
-        /// gives 5, 80–89.99 gives 9, and 90–99.99 gives 26. The bands stop below 100, so a value
-        /// of exactly 100, or one outside 0–100, matches none of them and sends nothing.
+        /// gives 5, 80–89.99 gives 9, and 90–100 gives 26. A value outside 0–100 matches none of
+        /// them and sends nothing.
         /// </summary>
         private void SetRainbowBrightnessDouble(double brightnee)
         {
@@ -1229,7 +1229,7 @@ typeof(MainWindow));
             {
                 SetRainbowBrightness(9);
             }
-            else if (90 <= brightnee && brightnee < 100)
+            else if (90 <= brightnee && brightnee <= 100)
             {
                 SetRainbowBrightness(26);
             }
@@ -1276,8 +1276,7 @@ typeof(MainWindow));
         }
 
         /// <summary>
-        /// Same 10-point banding as the Rainbow brightness: 0–9.99 gives 1, 90–99.99 gives 26, and
-        /// 100 matches no band and sends nothing.
+        /// Same 10-point banding as the Rainbow brightness: 0–9.99 gives 1 and 90–100 gives 26.
         /// </summary>
         private void SetRunwayBrightnessDouble(double brightnee)
         {
@@ -1317,7 +1316,7 @@ typeof(MainWindow));
             {
                 SetRunwayBrightness(9);
             }
-            else if (90 <= brightnee && brightnee < 100)
+            else if (90 <= brightnee && brightnee <= 100)
             {
                 SetRunwayBrightness(26);
             }
@@ -1399,7 +1398,7 @@ typeof(MainWindow));
             {
                 SetOneColorBrightness(9);
             }
-            else if (90 <= brightnee && brightnee < 100)
+            else if (90 <= brightnee && brightnee <= 100)
             {
                 SetOneColorBrightness(26);
             }
@@ -1482,7 +1481,7 @@ typeof(MainWindow));
             {
                 SetSeriaBrightness(9);
             }
-            else if (90 <= brightnee && brightnee < 100)
+            else if (90 <= brightnee && brightnee <= 100)
             {
                 SetSeriaBrightness(26);
             }
@@ -1542,7 +1541,7 @@ typeof(MainWindow));
         }
 
         /// <summary>
-        /// Same banding as the other modes, ending at 26 for 90–99.99.
+        /// Same banding as the other modes, ending at 26 for 90–100.
         /// </summary>
         private void SetCustomizeBrightnessDouble(double brightnee)
         {
@@ -1582,7 +1581,7 @@ typeof(MainWindow));
             {
                 SetCustomizeBrightness(9);
             }
-            else if (90 <= brightnee && brightnee < 100)
+            else if (90 <= brightnee && brightnee <= 100)
             {
                 SetCustomizeBrightness(26);
             }

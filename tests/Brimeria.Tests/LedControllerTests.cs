@@ -15,7 +15,7 @@ namespace Brimeria.Tests
         {
             // Each case: the setter, then pairs of command and the byte it must leave there.
             { c => c.SetRainbowBrightness(26, 40), new[] { 0x10, 0, 0x3E, 26, 0x27, 40, 0x0F, 0 } },
-            { c => c.SetRainbowSpeed(40, 127), new[] { 0x10, 0, 0x27, 40, 0x0F, 0 } },
+            { c => c.SetRainbowSpeed(40, 127), new[] { 0x10, 0, 0x27, 40, 0x13, 127, 0x0F, 0 } },
             { c => c.SetRunwayBrightness(7, 40), new[] { 0x10, 1, 0x11, 255, 0x12, 1, 0x3E, 7, 0x27, 40, 0x1C, 0, 0x0F, 0 } },
             { c => c.SetRunwaySpeed(40, 70), new[] { 0x10, 1, 0x11, 255, 0x12, 1, 0x27, 40, 0x13, 70, 0x1C, 0, 0x0F, 0 } },
             { c => c.SetOneColorBrightness(5, 40), new[] { 0x10, 2, 0x3E, 5, 0x27, 40, 0x13, 2, 0x0F, 0 } },
