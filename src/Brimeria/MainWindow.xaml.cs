@@ -202,6 +202,8 @@ typeof(MainWindow));
             _restoreIcon = CreateRestoreIcon();
             // The window starts in the normal state, so the button shows the maximize glyph.
             DrawingImageSource = _maximizeIcon;
+            DrawingSunSource = CreateSunIcon();
+            DrawingStepSource = CreateSvgIcon();
 
 
             // Each assignment that changes a bar's value raises its ValueChanged handler, which
