@@ -361,8 +361,8 @@ namespace Brimeria
 
         public void SetOneColorSpeed(byte ledCount, byte speed)
         {
-            // Same as SetOneColorBrightness without the brightness write, and 0x13 again receives
-            // the literal 2.
+            // Same as SetOneColorBrightness without the brightness write, and 0x13 receives the
+            // speed argument instead of the literal 2.
             try
             {
                 OpenDeviceFile();
@@ -379,8 +379,8 @@ namespace Brimeria
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
-                //4 Speed 2
-                linun = 2;
+                //4 Speed
+                linun = speed;
                 ptr = Marshal.AllocHGlobal(1);
                 Marshal.WriteByte(ptr, linun);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
@@ -458,8 +458,8 @@ namespace Brimeria
         }
         public void SetSeriaSpeed(byte ledCount, byte speed)
         {
-            // Seria writes without brightness: mode 3 to 0x10, ledCount to 0x27, 200 to 0x16, then
-            // 0 to 0x0F.
+            // Seria writes without brightness: mode 3 to 0x10, ledCount to 0x27, speed to 0x13, 200
+            // to 0x16, then 0 to 0x0F.
             try
             {
                 OpenDeviceFile();
@@ -474,6 +474,12 @@ namespace Brimeria
                 ptr = Marshal.AllocHGlobal(1);
                 Marshal.WriteByte(ptr, methood);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1); Marshal.FreeHGlobal(ptr);
+                //Speed
+                methood = speed;
+                ptr = Marshal.AllocHGlobal(1);
+                Marshal.WriteByte(ptr, methood);
+                SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
+                Marshal.FreeHGlobal(ptr);
                 //4 direction 200
                 methood = 200;
                 ptr = Marshal.AllocHGlobal(1);

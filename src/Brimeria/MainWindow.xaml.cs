@@ -84,7 +84,8 @@ typeof(MainWindow));
 
         /// <summary>
         /// Set when a left press lands within 10 px of a window edge, and read by OnMouseMove to
-        /// resize and by the header handler to block DragMove; OnMouseLeave clears it.
+        /// resize and by the header handler to block DragMove; a left release or OnMouseLeave
+        /// clears it.
         /// </summary>
         private bool isResizing = false;
 
@@ -96,8 +97,8 @@ typeof(MainWindow));
 
         /// <summary>
         /// Drag flags, one per brightness bar. The bar's MouseLeftButtonDown sets the flag and its
-        /// MouseLeftButtonUp clears it, and while the flag is set each MouseMove over that bar
-        /// recomputes the value.
+        /// MouseLeftButtonUp clears it, and while the flag is set each MouseMove that the bar
+        /// receives, on it or through its mouse capture, recomputes the value.
         /// </summary>
         private bool isRainbowLightProgree = false;
 
@@ -753,7 +754,20 @@ typeof(MainWindow));
             // 创建新的 CancellationTokenSource
             _cancellationTokenSource?.Cancel();
             _cancellationTokenSource = new CancellationTokenSource();
-            await Task.Run(() => MonitorSystemVolume(_cancellationTokenSource.Token), _cancellationTokenSource.Token);
+            CancellationToken token = _cancellationTokenSource.Token;
+            try
+            {
+                await Task.Run(() => MonitorSystemVolume(token), token);
+            }
+            catch (OperationCanceledException)
+            {
+                // 任务开始前已切换模式
+            }
+            catch (Exception ex)
+            {
+                // 例如没有音频输出设备或控制器写入失败, 音量监听就此结束
+                logger.Error(ex, "Cinematic volume monitor failed");
+            }
         }
 
         // 取消监听任务
@@ -782,16 +796,18 @@ typeof(MainWindow));
         }
 
         /// <summary>
-        /// Opens a new enumerator on each call and disposes it, reading the default playback
-        /// endpoint for the Console role. MasterVolumeLevelScalar runs from 0.0 to 1.0, and the int
-        /// cast truncates it, so 0.375 becomes 37 and full volume becomes 100.
+        /// Opens a new enumerator on each call and disposes it with the device it returns, reading
+        /// the default playback endpoint for the Console role. MasterVolumeLevelScalar runs from
+        /// 0.0 to 1.0, and the int cast truncates it, so 0.375 becomes 37 and full volume becomes 100.
         /// </summary>
         private int GetSystemVolume()
         {
             using (MMDeviceEnumerator enumerator = new MMDeviceEnumerator())
             {
-                MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
-                return (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
+                using (MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console))
+                {
+                    return (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
+                }
             }
         }
 
@@ -823,10 +839,12 @@ typeof(MainWindow));
         }
 
         /// <summary>
-        /// Grows the window by the pointer movement since the last event while keeping it at least
-        /// 1280×720, and shifts Left and Top by the same amount. For example, moving from X 1275 to
-        /// X 1285 gives a delta of 10, so Width grows by 10 and Left decreases by 10.
-        /// mouseDownPoint is then reset, so each event applies only its own step.
+        /// Resizes the window by the pointer movement since the last event while keeping it at
+        /// least 1280×720. A press on the right or bottom edge moves that edge, so moving from X
+        /// 1275 to X 1285 grows Width by 10. A press on the left or top edge (mouseDownPoint within
+        /// 10 px of it) moves that edge instead, shifting Left or Top by the size change, so moving
+        /// 10 px left grows Width by 10 and decreases Left by 10. mouseDownPoint then follows the
+        /// pointer, so each event applies only its own step.
         /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
@@ -836,28 +854,43 @@ typeof(MainWindow));
                 // 改变窗口尺寸
                 double newWidth = e.GetPosition(this).X - mouseDownPoint.X;
                 double newHeight = e.GetPosition(this).Y - mouseDownPoint.Y;
+                // 从左边或上边拖动时, 该边随鼠标移动
+                bool fromLeft = mouseDownPoint.X <= 10, fromTop = mouseDownPoint.Y <= 10;
+                double oldWidth = this.Width, oldHeight = this.Height;
 
                 // 调整窗口的最小大小
-                this.Width = Math.Max(1280, this.Width + newWidth);
-                this.Height = Math.Max(720, this.Height + newHeight);
+                this.Width = Math.Max(1280, this.Width + (fromLeft ? -newWidth : newWidth));
+                this.Height = Math.Max(720, this.Height + (fromTop ? -newHeight : newHeight));
 
                 // 调整窗口位置
-                this.Left -= newWidth;
-                this.Top -= newHeight;
+                this.Left -= fromLeft ? this.Width - oldWidth : 0;
+                this.Top -= fromTop ? this.Height - oldHeight : 0;
 
-                // 更新鼠标按下的位置
-                mouseDownPoint = e.GetPosition(this);
+                // 更新鼠标按下的位置; 窗口随鼠标移动的一边保持原位置
+                mouseDownPoint = new Point(fromLeft ? mouseDownPoint.X : e.GetPosition(this).X, fromTop ? mouseDownPoint.Y : e.GetPosition(this).Y);
             }
         }
 
         /// <summary>
-        /// Ends a resize when the pointer leaves the window. Releasing the button does not clear
-        /// the flag in this class, but OnMouseMove also requires the left button to be pressed.
+        /// Ends a resize when the pointer leaves the window.
         /// </summary>
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
             isResizing = false;
+        }
+
+        /// <summary>
+        /// Ends a resize when the left button is released over the window, even over a child
+        /// control that handles the release.
+        /// </summary>
+        protected override void OnPreviewMouseUp(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseUp(e);
+            if (e.ChangedButton == MouseButton.Left)
+            {
+                isResizing = false;
+            }
         }
 
         /// <summary>
@@ -888,41 +921,48 @@ typeof(MainWindow));
 
         /// <summary>
         /// A press applies the clicked position at once, so clicking without dragging still sets
-        /// the value.
+        /// the value. The bar captures the mouse, so the moves and the release of the drag reach
+        /// it even off the bar.
         /// </summary>
         private void RainbowLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isRainbowLightProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateRainbowLightProgressValue(sender, e);
         }
 
         private void RunwayLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isRunwayLightProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateRunwayLightProgressValue(sender, e);
         }
 
         private void OneColorLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isOneColorLightProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateOneColorLightProgressValue(sender, e);
         }
 
         private void SeriaLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isSeriaLightProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateSeriaLightProgressValue(sender, e);
         }
 
         private void CinematicLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isCinematicLightProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateCinematicLightProgressValue(sender, e);
         }
 
         private void CustomizeLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isCustomizeLightProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateCustomizeLightProgressValue(sender, e);
         }
 
@@ -981,36 +1021,43 @@ typeof(MainWindow));
 
 
         /// <summary>
-        /// Ends the drag for this bar. The flag is reset only by a release over the bar itself.
+        /// Ends the drag for this bar and releases the mouse capture; the capture brings the
+        /// release here wherever it happens.
         /// </summary>
         private void RainbowLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isRainbowLightProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void RunwayLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isRunwayLightProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void OneColorLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isOneColorLightProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void SeriaLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isSeriaLightProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void CinematicLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isCinematicLightProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void CustomizeLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isCustomizeLightProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
 
@@ -1612,18 +1659,20 @@ typeof(MainWindow));
         #region 速度圆圈
 
         /// <summary>
-        /// A press sets the drag flag and applies the clicked position straight away, just as the
-        /// brightness bars do.
+        /// A press sets the drag flag, captures the mouse and applies the clicked position straight
+        /// away, just as the brightness bars do.
         /// </summary>
         private void RainbowSpeedProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isRainbowSpeedProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateRainbowSpeedProgressValue(sender, e);
         }
 
         private void RunwaySpeedProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             isRunwaySpeedProgree = true;
+            ((ProgressBar)sender).CaptureMouse();
             UpdateRunwaySpeedProgressValue(sender, e);
         }
 
@@ -1647,16 +1696,18 @@ typeof(MainWindow));
         }
 
         /// <summary>
-        /// Releasing the button over the bar ends that speed drag.
+        /// Releasing the button, on or off the bar, ends that speed drag and its mouse capture.
         /// </summary>
         private void RainbowSpeedProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isRainbowSpeedProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void RunwaySpeedProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isRunwaySpeedProgree = false;
+            ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         /// <summary>

@@ -19,7 +19,9 @@ namespace Brimeria.Tests
             { c => c.SetRunwayBrightness(7, 40), new[] { 0x10, 1, 0x11, 255, 0x12, 1, 0x3E, 7, 0x27, 40, 0x1C, 0, 0x0F, 0 } },
             { c => c.SetRunwaySpeed(40, 70), new[] { 0x10, 1, 0x11, 255, 0x12, 1, 0x27, 40, 0x13, 70, 0x1C, 0, 0x0F, 0 } },
             { c => c.SetOneColorBrightness(5, 40), new[] { 0x10, 2, 0x3E, 5, 0x27, 40, 0x13, 2, 0x0F, 0 } },
+            { c => c.SetOneColorSpeed(40, 9), new[] { 0x10, 2, 0x27, 40, 0x13, 9, 0x0F, 0 } },
             { c => c.SetSeriaBrightness(4, 40), new[] { 0x10, 3, 0x3E, 4, 0x27, 40, 0x16, 200, 0x0F, 0 } },
+            { c => c.SetSeriaSpeed(40, 9), new[] { 0x10, 3, 0x27, 40, 0x13, 9, 0x16, 200, 0x0F, 0 } },
             { c => c.Cinematic(37), new[] { 0x10, 5, 0x3E, 6, 0x29, 37, 0x0F, 0 } },
             { c => c.SetCustomize(9), new[] { 0x10, 6, 0x3E, 9, 0x1A, 255, 0x1B, 255, 0x1C, 0, 0x0F, 0 } },
         };
