@@ -57,7 +57,7 @@ namespace Brimeria
                 // store the value, pass the pointer with length 1, then free it. The pointer is
                 // only valid until FreeHGlobal, so the free must stay after the write that uses
                 // it.
-                byte register = 0; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, register);
+                byte value = 0; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 logger.Info("Marshal.WriteByte");
 
                 // Command 0x10 takes the mode number. The two methods of each mode write the same
@@ -68,18 +68,18 @@ namespace Brimeria
                 Marshal.FreeHGlobal(ptr);
 
                 //2//Brightness
-                register = brightness;
+                value = brightness;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, register);
+                Marshal.WriteByte(ptr, value);
                 // In every setter that takes a brightness argument, it goes to command 0x3E.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1);
                 logger.Info(" SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1)");
                 Marshal.FreeHGlobal(ptr);
 
                 //3//LED Count
-                register = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, register);
+                Marshal.WriteByte(ptr, value);
                 // ledCount goes to command 0x27 in the rainbow, runway, one-colour and seria
                 // methods. The cinematic and customize methods send no count.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
@@ -87,9 +87,9 @@ namespace Brimeria
                 Marshal.FreeHGlobal(ptr);
 
                 //4//config 15
-                register = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, register);
+                Marshal.WriteByte(ptr, value);
                 // Command 15 (0x0F) gets 0 as the last step of every setter. Any write added to a
                 // sequence belongs before it, so every sequence still ends the same way.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 15, ptr, 1);
@@ -123,7 +123,7 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetRainbow");
 
-                byte register = 0; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, register);
+                byte value = 0; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 logger.Info("Marshal.WriteByte");
 
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
@@ -131,24 +131,24 @@ namespace Brimeria
                 Marshal.FreeHGlobal(ptr);
 
                 //3//LED Count
-                register = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, register);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 logger.Info("SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1)");
                 Marshal.FreeHGlobal(ptr);
 
                 //Speed
-                register = speed;
+                value = speed;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, register);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //4//config 15
-                register = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, register);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 15, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetRainbow");
@@ -176,54 +176,54 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetRunway");
 
-                // linun is a scratch byte that holds each value in turn before it is copied into
+                // value is a scratch byte that holds each byte in turn before it is copied into
                 // the unmanaged buffer.
-                byte linun = 1; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, linun);
+                byte value = 1; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //2
-                linun = 255;
+                value = 255;
                 // The values for 0x11 and 0x12 are constants in both runway methods, not
                 // arguments.
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x11, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //3
-                linun = 1;
+                value = 1;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x12, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //4 Brightness 60
-                linun = brightness;
+                value = brightness;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //5 LED Count 40
-                linun = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //6 direction 0
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 // 0x1C gets 0 in both runway methods and in SetCustomize.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x1C, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //7 config 15
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetRunway");
@@ -248,50 +248,50 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetRunway");
 
-                byte linun = 1; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, linun);
+                byte value = 1; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //2
-                linun = 255;
+                value = 255;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x11, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //3
-                linun = 1;
+                value = 1;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x12, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //5 LED Count 40
-                linun = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //6 Speed 2
-                linun = speed;
+                value = speed;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 // The speed byte goes to 0x13 as passed, so a speed of 2 arrives as 0x02.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //6 direction 0
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x1C, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //7 config 15
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetRunway");
@@ -315,36 +315,36 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetOneColor");
 
-                byte linun = 2; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, linun);
+                byte value = 2; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //2//Brightness
-                linun = brightness;
+                value = brightness;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //3//LED Count
-                linun = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //4 Speed 2
-                linun = 2;
+                value = 2;
                 // 0x13 always receives the literal 2 from this method.
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //9 config
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetOneColor");
@@ -368,28 +368,28 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetOneColor");
 
-                byte linun = 2; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, linun);
+                byte value = 2; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //3//LED Count
-                linun = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //4 Speed
-                linun = speed;
+                value = speed;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //9 config
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetOneColor");
@@ -413,36 +413,36 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetSeria");
 
-                // methood, like linun in the other methods, is a scratch byte reused for each
-                // value.
-                byte methood = 3; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, methood);
+                // value, as in the other methods, is a scratch byte reused for each
+                // write.
+                byte value = 3; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 //2//Brightness
-                methood = brightness;
+                value = brightness;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 //3//LED Count
-                methood = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 // The free shares a line with the write but still runs right after it, before the
                 // pointer is reassigned.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1); Marshal.FreeHGlobal(ptr);
                 //4 direction 200
-                methood = 200;
+                value = 200;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 // 0x16 receives the constant 200 in both seria methods.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x16, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //9 config
-                methood = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetSeria");
@@ -465,32 +465,32 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetSeria");
 
-                byte methood = 3; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, methood);
+                byte value = 3; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //3//LED Count
-                methood = ledCount;
+                value = ledCount;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x27, ptr, 1); Marshal.FreeHGlobal(ptr);
                 //Speed
-                methood = speed;
+                value = speed;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x13, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 //4 direction 200
-                methood = 200;
+                value = 200;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x16, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //9 config
-                methood = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, methood);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetSeria");
@@ -515,29 +515,29 @@ namespace Brimeria
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile Cinematic");
 
-                byte linun = 5; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, linun);
+                byte value = 5; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
-                linun = 6;
+                value = 6;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 // 0x3E, which carries the brightness argument in other modes, gets the fixed value
                 // 6 here.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
-                linun = volume;
+                value = volume;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 // The command argument is MCU_SLAVE_ADDR, so volume is written to command 0x29 on
                 // the same device.
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, MCU_SLAVE_ADDR, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0xF, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("Cinematic");
@@ -560,42 +560,42 @@ namespace Brimeria
             {
                 OpenDeviceFile();
                 logger.Info("OpenDeviceFile SetCustomize");
-                byte linun = 6; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, linun);
+                byte value = 6; IntPtr ptr = Marshal.AllocHGlobal(1); Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x10, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //2//Brightness
-                linun = brightness;
+                value = brightness;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x3E, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //3//LED 1A-FF
-                linun = 255;
+                value = 255;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x1A, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //4//LED 1B-FF
-                linun = 255;
+                value = 255;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x1B, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //5//LED 1C-0
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x1C, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
 
                 //6//config 15
-                linun = 0;
+                value = 0;
                 ptr = Marshal.AllocHGlobal(1);
-                Marshal.WriteByte(ptr, linun);
+                Marshal.WriteByte(ptr, value);
                 SmbusWriteByte(SMBUS_AMD, SMBUS_PORT, MCU_SLAVE_ADDR, 0x0F, ptr, 1);
                 Marshal.FreeHGlobal(ptr);
                 logger.Info("SetCustomize");
