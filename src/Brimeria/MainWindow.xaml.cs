@@ -1240,45 +1240,45 @@ typeof(MainWindow));
         /// gives 5, 80–89.99 gives 9, and 90–100 gives 26. A value outside 0–100 matches none of
         /// them and sends nothing.
         /// </summary>
-        private void SetRainbowBrightnessDouble(double brightnee)
+        private void SetRainbowBrightnessDouble(double brightness)
         {
-            if (0 <= brightnee && brightnee < 10)
+            if (0 <= brightness && brightness < 10)
             {
                 SetRainbowBrightness(1);
             }
-            else if (10 <= brightnee && brightnee < 20)
+            else if (10 <= brightness && brightness < 20)
             {
                 SetRainbowBrightness(2);
             }
-            else if (20 <= brightnee && brightnee < 30)
+            else if (20 <= brightness && brightness < 30)
             {
                 SetRainbowBrightness(3);
             }
-            else if (30 <= brightnee && brightnee < 40)
+            else if (30 <= brightness && brightness < 40)
             {
                 SetRainbowBrightness(4);
             }
-            else if (40 <= brightnee && brightnee < 50)
+            else if (40 <= brightness && brightness < 50)
             {
                 SetRainbowBrightness(5);
             }
-            else if (50 <= brightnee && brightnee < 60)
+            else if (50 <= brightness && brightness < 60)
             {
                 SetRainbowBrightness(6);
             }
-            else if (60 <= brightnee && brightnee < 70)
+            else if (60 <= brightness && brightness < 70)
             {
                 SetRainbowBrightness(7);
             }
-            else if (70 <= brightnee && brightnee < 80)
+            else if (70 <= brightness && brightness < 80)
             {
                 SetRainbowBrightness(8);
             }
-            else if (80 <= brightnee && brightnee < 90)
+            else if (80 <= brightness && brightness < 90)
             {
                 SetRainbowBrightness(9);
             }
-            else if (90 <= brightnee && brightnee <= 100)
+            else if (90 <= brightness && brightness <= 100)
             {
                 SetRainbowBrightness(26);
             }
@@ -1327,45 +1327,45 @@ typeof(MainWindow));
         /// <summary>
         /// Same 10-point banding as the Rainbow brightness: 0–9.99 gives 1 and 90–100 gives 26.
         /// </summary>
-        private void SetRunwayBrightnessDouble(double brightnee)
+        private void SetRunwayBrightnessDouble(double brightness)
         {
-            if (0 <= brightnee && brightnee < 10)
+            if (0 <= brightness && brightness < 10)
             {
                 SetRunwayBrightness(1);
             }
-            else if (10 <= brightnee && brightnee < 20)
+            else if (10 <= brightness && brightness < 20)
             {
                 SetRunwayBrightness(2);
             }
-            else if (20 <= brightnee && brightnee < 30)
+            else if (20 <= brightness && brightness < 30)
             {
                 SetRunwayBrightness(3);
             }
-            else if (30 <= brightnee && brightnee < 40)
+            else if (30 <= brightness && brightness < 40)
             {
                 SetRunwayBrightness(4);
             }
-            else if (40 <= brightnee && brightnee < 50)
+            else if (40 <= brightness && brightness < 50)
             {
                 SetRunwayBrightness(5);
             }
-            else if (50 <= brightnee && brightnee < 60)
+            else if (50 <= brightness && brightness < 60)
             {
                 SetRunwayBrightness(6);
             }
-            else if (60 <= brightnee && brightnee < 70)
+            else if (60 <= brightness && brightness < 70)
             {
                 SetRunwayBrightness(7);
             }
-            else if (70 <= brightnee && brightnee < 80)
+            else if (70 <= brightness && brightness < 80)
             {
                 SetRunwayBrightness(8);
             }
-            else if (80 <= brightnee && brightnee < 90)
+            else if (80 <= brightness && brightness < 90)
             {
                 SetRunwayBrightness(9);
             }
-            else if (90 <= brightnee && brightnee <= 100)
+            else if (90 <= brightness && brightness <= 100)
             {
                 SetRunwayBrightness(26);
             }
@@ -1409,45 +1409,45 @@ typeof(MainWindow));
         /// <summary>
         /// Same banding as the other modes; for example, 63 falls in 60–69.99 and sends 7.
         /// </summary>
-        private void SetOneColorBrightnessDouble(double brightnee)
+        private void SetOneColorBrightnessDouble(double brightness)
         {
-            if (0 <= brightnee && brightnee < 10)
+            if (0 <= brightness && brightness < 10)
             {
                 SetOneColorBrightness(1);
             }
-            else if (10 <= brightnee && brightnee < 20)
+            else if (10 <= brightness && brightness < 20)
             {
                 SetOneColorBrightness(2);
             }
-            else if (20 <= brightnee && brightnee < 30)
+            else if (20 <= brightness && brightness < 30)
             {
                 SetOneColorBrightness(3);
             }
-            else if (30 <= brightnee && brightnee < 40)
+            else if (30 <= brightness && brightness < 40)
             {
                 SetOneColorBrightness(4);
             }
-            else if (40 <= brightnee && brightnee < 50)
+            else if (40 <= brightness && brightness < 50)
             {
                 SetOneColorBrightness(5);
             }
-            else if (50 <= brightnee && brightnee < 60)
+            else if (50 <= brightness && brightness < 60)
             {
                 SetOneColorBrightness(6);
             }
-            else if (60 <= brightnee && brightnee < 70)
+            else if (60 <= brightness && brightness < 70)
             {
                 SetOneColorBrightness(7);
             }
-            else if (70 <= brightnee && brightnee < 80)
+            else if (70 <= brightness && brightness < 80)
             {
                 SetOneColorBrightness(8);
             }
-            else if (80 <= brightnee && brightnee < 90)
+            else if (80 <= brightness && brightness < 90)
             {
                 SetOneColorBrightness(9);
             }
-            else if (90 <= brightnee && brightnee <= 100)
+            else if (90 <= brightness && brightness <= 100)
             {
                 SetOneColorBrightness(26);
             }
@@ -1492,45 +1492,45 @@ typeof(MainWindow));
         /// <summary>
         /// Same banding; for example, 15 sends 2 and 95 sends 26.
         /// </summary>
-        private void SetSeriaBrightnessDouble(double brightnee)
+        private void SetSeriaBrightnessDouble(double brightness)
         {
-            if (0 <= brightnee && brightnee < 10)
+            if (0 <= brightness && brightness < 10)
             {
                 SetSeriaBrightness(1);
             }
-            else if (10 <= brightnee && brightnee < 20)
+            else if (10 <= brightness && brightness < 20)
             {
                 SetSeriaBrightness(2);
             }
-            else if (20 <= brightnee && brightnee < 30)
+            else if (20 <= brightness && brightness < 30)
             {
                 SetSeriaBrightness(3);
             }
-            else if (30 <= brightnee && brightnee < 40)
+            else if (30 <= brightness && brightness < 40)
             {
                 SetSeriaBrightness(4);
             }
-            else if (40 <= brightnee && brightnee < 50)
+            else if (40 <= brightness && brightness < 50)
             {
                 SetSeriaBrightness(5);
             }
-            else if (50 <= brightnee && brightnee < 60)
+            else if (50 <= brightness && brightness < 60)
             {
                 SetSeriaBrightness(6);
             }
-            else if (60 <= brightnee && brightnee < 70)
+            else if (60 <= brightness && brightness < 70)
             {
                 SetSeriaBrightness(7);
             }
-            else if (70 <= brightnee && brightnee < 80)
+            else if (70 <= brightness && brightness < 80)
             {
                 SetSeriaBrightness(8);
             }
-            else if (80 <= brightnee && brightnee < 90)
+            else if (80 <= brightness && brightness < 90)
             {
                 SetSeriaBrightness(9);
             }
-            else if (90 <= brightnee && brightnee <= 100)
+            else if (90 <= brightness && brightness <= 100)
             {
                 SetSeriaBrightness(26);
             }
@@ -1592,45 +1592,45 @@ typeof(MainWindow));
         /// <summary>
         /// Same banding as the other modes, ending at 26 for 90–100.
         /// </summary>
-        private void SetCustomizeBrightnessDouble(double brightnee)
+        private void SetCustomizeBrightnessDouble(double brightness)
         {
-            if (0 <= brightnee && brightnee < 10)
+            if (0 <= brightness && brightness < 10)
             {
                 SetCustomizeBrightness(1);
             }
-            else if (10 <= brightnee && brightnee < 20)
+            else if (10 <= brightness && brightness < 20)
             {
                 SetCustomizeBrightness(2);
             }
-            else if (20 <= brightnee && brightnee < 30)
+            else if (20 <= brightness && brightness < 30)
             {
                 SetCustomizeBrightness(3);
             }
-            else if (30 <= brightnee && brightnee < 40)
+            else if (30 <= brightness && brightness < 40)
             {
                 SetCustomizeBrightness(4);
             }
-            else if (40 <= brightnee && brightnee < 50)
+            else if (40 <= brightness && brightness < 50)
             {
                 SetCustomizeBrightness(5);
             }
-            else if (50 <= brightnee && brightnee < 60)
+            else if (50 <= brightness && brightness < 60)
             {
                 SetCustomizeBrightness(6);
             }
-            else if (60 <= brightnee && brightnee < 70)
+            else if (60 <= brightness && brightness < 70)
             {
                 SetCustomizeBrightness(7);
             }
-            else if (70 <= brightnee && brightnee < 80)
+            else if (70 <= brightness && brightness < 80)
             {
                 SetCustomizeBrightness(8);
             }
-            else if (80 <= brightnee && brightnee < 90)
+            else if (80 <= brightness && brightness < 90)
             {
                 SetCustomizeBrightness(9);
             }
-            else if (90 <= brightnee && brightnee <= 100)
+            else if (90 <= brightness && brightness <= 100)
             {
                 SetCustomizeBrightness(26);
             }
