@@ -100,24 +100,24 @@ typeof(MainWindow));
         /// MouseLeftButtonUp clears it, and while the flag is set each MouseMove that the bar
         /// receives, on it or through its mouse capture, recomputes the value.
         /// </summary>
-        private bool isRainbowLightProgree = false;
+        private bool isRainbowLightProgress = false;
 
-        private bool isRunwayLightProgree = false;
+        private bool isRunwayLightProgress = false;
 
-        private bool isOneColorLightProgree = false;
+        private bool isOneColorLightProgress = false;
 
-        private bool isSeriaLightProgree = false;
+        private bool isSeriaLightProgress = false;
 
-        private bool isCinematicLightProgree = false;
+        private bool isCinematicLightProgress = false;
 
-        private bool isCustomizeLightProgree = false;
+        private bool isCustomizeLightProgress = false;
 
         /// <summary>
         /// The same drag flags for the two speed bars, handled in the speed region below.
         /// </summary>
-        private bool isRainbowSpeedProgree = false;
+        private bool isRainbowSpeedProgress = false;
 
-        private bool isRunwaySpeedProgree = false;
+        private bool isRunwaySpeedProgress = false;
 
         /// <summary>
         /// CLR wrapper over DrawingStepProperty.
@@ -419,13 +419,13 @@ typeof(MainWindow));
                     RainbowSpeedBar.Visibility = Visibility.Visible;
                     SecondSvgIconLabel.Visibility = Visibility.Visible;
                     QuickLabel.Visibility = Visibility.Visible;
-                    RainbowSpeedProgreeLabel.Visibility = Visibility.Visible;
+                    RainbowSpeedProgressLabel.Visibility = Visibility.Visible;
                     SpeedLabelZero.Visibility = Visibility.Visible;
                     SpeedLabelHundred.Visibility = Visibility.Visible;
 
 
                     RunwaySpeedBar.Visibility = Visibility.Hidden;
-                    RunwaySpeedProgreeLabel.Visibility = Visibility.Hidden; ;
+                    RunwaySpeedProgressLabel.Visibility = Visibility.Hidden;
 
                     // Unlike the other cases, this one leaves DefaultButton as it is, so the
                     // disabled state set by Recover_Click or UpdateArgbXml survives the switch to
@@ -483,7 +483,7 @@ typeof(MainWindow));
                     SetRunwaySpeedDouble(_argbXml.Runway.Speed);
 
                     RainbowSpeedBar.Visibility = Visibility.Hidden;
-                    RainbowSpeedProgreeLabel.Visibility = Visibility.Hidden;
+                    RainbowSpeedProgressLabel.Visibility = Visibility.Hidden;
 
                     // The speed icon, caption and scale stay visible; only the bar and label
                     // change from the Rainbow pair to the Runway pair.
@@ -494,7 +494,7 @@ typeof(MainWindow));
 
 
                     RunwaySpeedBar.Visibility = Visibility.Visible;
-                    RunwaySpeedProgreeLabel.Visibility = Visibility.Visible;
+                    RunwaySpeedProgressLabel.Visibility = Visibility.Visible;
 
 
                     _argbXml.SelectedMode = "Runway";
@@ -550,13 +550,13 @@ typeof(MainWindow));
                     RainbowSpeedBar.Visibility = Visibility.Hidden;
                     SecondSvgIconLabel.Visibility = Visibility.Hidden;
                     QuickLabel.Visibility = Visibility.Hidden;
-                    RainbowSpeedProgreeLabel.Visibility = Visibility.Hidden;
+                    RainbowSpeedProgressLabel.Visibility = Visibility.Hidden;
                     SpeedLabelZero.Visibility = Visibility.Hidden;
                     SpeedLabelHundred.Visibility = Visibility.Hidden;
 
 
                     RunwaySpeedBar.Visibility = Visibility.Hidden;
-                    RunwaySpeedProgreeLabel.Visibility = Visibility.Hidden; ;
+                    RunwaySpeedProgressLabel.Visibility = Visibility.Hidden;
 
 
                     // The stored name has no space ("OneColor"), unlike the display text matched
@@ -612,13 +612,13 @@ typeof(MainWindow));
                     RainbowSpeedBar.Visibility = Visibility.Hidden;
                     SecondSvgIconLabel.Visibility = Visibility.Hidden;
                     QuickLabel.Visibility = Visibility.Hidden;
-                    RainbowSpeedProgreeLabel.Visibility = Visibility.Hidden;
+                    RainbowSpeedProgressLabel.Visibility = Visibility.Hidden;
                     SpeedLabelZero.Visibility = Visibility.Hidden;
                     SpeedLabelHundred.Visibility = Visibility.Hidden;
 
 
                     RunwaySpeedBar.Visibility = Visibility.Hidden;
-                    RunwaySpeedProgreeLabel.Visibility = Visibility.Hidden; ;
+                    RunwaySpeedProgressLabel.Visibility = Visibility.Hidden;
 
 
                     // Stored as "Serial" to match UpdateArgbXml, while the config section and the
@@ -672,13 +672,13 @@ typeof(MainWindow));
                     RainbowSpeedBar.Visibility = Visibility.Hidden;
                     SecondSvgIconLabel.Visibility = Visibility.Hidden;
                     QuickLabel.Visibility = Visibility.Hidden;
-                    RainbowSpeedProgreeLabel.Visibility = Visibility.Hidden;
+                    RainbowSpeedProgressLabel.Visibility = Visibility.Hidden;
                     SpeedLabelZero.Visibility = Visibility.Hidden;
                     SpeedLabelHundred.Visibility = Visibility.Hidden;
 
 
                     RunwaySpeedBar.Visibility = Visibility.Hidden;
-                    RunwaySpeedProgreeLabel.Visibility = Visibility.Hidden; ;
+                    RunwaySpeedProgressLabel.Visibility = Visibility.Hidden;
 
 
                     // No brightness is saved for this mode; only the mode name persists.
@@ -734,12 +734,12 @@ typeof(MainWindow));
                     RainbowSpeedBar.Visibility = Visibility.Hidden;
                     SecondSvgIconLabel.Visibility = Visibility.Hidden;
                     QuickLabel.Visibility = Visibility.Hidden;
-                    RainbowSpeedProgreeLabel.Visibility = Visibility.Hidden;
+                    RainbowSpeedProgressLabel.Visibility = Visibility.Hidden;
                     SpeedLabelZero.Visibility = Visibility.Hidden;
                     SpeedLabelHundred.Visibility = Visibility.Hidden;
 
                     RunwaySpeedBar.Visibility = Visibility.Hidden;
-                    RunwaySpeedProgreeLabel.Visibility = Visibility.Hidden; ;
+                    RunwaySpeedProgressLabel.Visibility = Visibility.Hidden;
 
 
                     _argbXml.SelectedMode = "Customize";
@@ -926,42 +926,42 @@ typeof(MainWindow));
         /// </summary>
         private void RainbowLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isRainbowLightProgree = true;
+            isRainbowLightProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateRainbowLightProgressValue(sender, e);
         }
 
         private void RunwayLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isRunwayLightProgree = true;
+            isRunwayLightProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateRunwayLightProgressValue(sender, e);
         }
 
         private void OneColorLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isOneColorLightProgree = true;
+            isOneColorLightProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateOneColorLightProgressValue(sender, e);
         }
 
         private void SeriaLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isSeriaLightProgree = true;
+            isSeriaLightProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateSeriaLightProgressValue(sender, e);
         }
 
         private void CinematicLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isCinematicLightProgree = true;
+            isCinematicLightProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateCinematicLightProgressValue(sender, e);
         }
 
         private void CustomizeLightProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isCustomizeLightProgree = true;
+            isCustomizeLightProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateCustomizeLightProgressValue(sender, e);
         }
@@ -973,7 +973,7 @@ typeof(MainWindow));
         /// </summary>
         private void RainbowLightProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isRainbowLightProgree)
+            if (isRainbowLightProgress)
             {
                 UpdateRainbowLightProgressValue(sender, e);
             }
@@ -981,7 +981,7 @@ typeof(MainWindow));
 
         private void RunwayLightProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isRunwayLightProgree)
+            if (isRunwayLightProgress)
             {
                 UpdateRunwayLightProgressValue(sender, e);
             }
@@ -989,7 +989,7 @@ typeof(MainWindow));
 
         private void OneColorLightProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isOneColorLightProgree)
+            if (isOneColorLightProgress)
             {
                 UpdateOneColorLightProgressValue(sender, e);
             }
@@ -997,7 +997,7 @@ typeof(MainWindow));
 
         private void SeriaLightProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isSeriaLightProgree)
+            if (isSeriaLightProgress)
             {
                 UpdateSeriaLightProgressValue(sender, e);
             }
@@ -1005,7 +1005,7 @@ typeof(MainWindow));
 
         private void CinematicLightProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isCinematicLightProgree)
+            if (isCinematicLightProgress)
             {
                 UpdateCinematicLightProgressValue(sender, e);
             }
@@ -1013,7 +1013,7 @@ typeof(MainWindow));
 
         private void CustomizeLightProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isCustomizeLightProgree)
+            if (isCustomizeLightProgress)
             {
                 UpdateCustomizeLightProgressValue(sender, e);
             }
@@ -1026,37 +1026,37 @@ typeof(MainWindow));
         /// </summary>
         private void RainbowLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isRainbowLightProgree = false;
+            isRainbowLightProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void RunwayLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isRunwayLightProgree = false;
+            isRunwayLightProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void OneColorLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isOneColorLightProgree = false;
+            isOneColorLightProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void SeriaLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isSeriaLightProgree = false;
+            isSeriaLightProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void CinematicLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isCinematicLightProgree = false;
+            isCinematicLightProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void CustomizeLightProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isCustomizeLightProgree = false;
+            isCustomizeLightProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
@@ -1664,14 +1664,14 @@ typeof(MainWindow));
         /// </summary>
         private void RainbowSpeedProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isRainbowSpeedProgree = true;
+            isRainbowSpeedProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateRainbowSpeedProgressValue(sender, e);
         }
 
         private void RunwaySpeedProgressMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isRunwaySpeedProgree = true;
+            isRunwaySpeedProgress = true;
             ((ProgressBar)sender).CaptureMouse();
             UpdateRunwaySpeedProgressValue(sender, e);
         }
@@ -1681,7 +1681,7 @@ typeof(MainWindow));
         /// </summary>
         private void RainbowSpeedProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isRainbowSpeedProgree)
+            if (isRainbowSpeedProgress)
             {
                 UpdateRainbowSpeedProgressValue(sender, e);
             }
@@ -1689,7 +1689,7 @@ typeof(MainWindow));
 
         private void RunwaySpeedProgressMouseMove(object sender, MouseEventArgs e)
         {
-            if (isRunwaySpeedProgree)
+            if (isRunwaySpeedProgress)
             {
                 UpdateRunwaySpeedProgressValue(sender, e);
             }
@@ -1700,13 +1700,13 @@ typeof(MainWindow));
         /// </summary>
         private void RainbowSpeedProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isRainbowSpeedProgree = false;
+            isRainbowSpeedProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
         private void RunwaySpeedProgressMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            isRunwaySpeedProgree = false;
+            isRunwaySpeedProgress = false;
             ((ProgressBar)sender).ReleaseMouseCapture();
         }
 
@@ -1848,9 +1848,9 @@ typeof(MainWindow));
         /// </summary>
         private void UpdateRainbowProgressSpeedLabel(double value)
         {
-            if (RainbowSpeedProgreeLabel != null)
+            if (RainbowSpeedProgressLabel != null)
             {
-                RainbowSpeedProgreeLabel.Content = $"{value}%";
+                RainbowSpeedProgressLabel.Content = $"{value}%";
             }
         }
 
@@ -1859,9 +1859,9 @@ typeof(MainWindow));
         /// </summary>
         private void UpdateRunwayProgressSpeedLabel(double value)
         {
-            if (RunwaySpeedProgreeLabel != null)
+            if (RunwaySpeedProgressLabel != null)
             {
-                RunwaySpeedProgreeLabel.Content = $"{value}%";
+                RunwaySpeedProgressLabel.Content = $"{value}%";
             }
         }
 
