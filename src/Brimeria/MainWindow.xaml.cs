@@ -284,8 +284,7 @@ typeof(MainWindow));
                     if (config.Rainbow.Brightness == 50 && config.Rainbow.Speed == 50)
                     {
                         DefaultButton.IsEnabled = false;
-                        Style resource = (Style)FindResource("DefaultButtonStyle");
-                        DefaultButton.Style = resource;
+                        DefaultButton.Style = (Style)FindResource("DefaultButtonStyle");
 
                     }
 
@@ -442,8 +441,7 @@ typeof(MainWindow));
                     // Any mode other than Rainbow re-enables the restore button, since restoring
                     // always switches back to Rainbow.
                     DefaultButton.IsEnabled = true;
-                    Style resource1 = (Style)FindResource("NoHoverButtonStyle");
-                    DefaultButton.Style = resource1;
+                    DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
 
                     // 彩虹模式光效
                     RainbowLightBar.Visibility = Visibility.Hidden;
@@ -509,8 +507,7 @@ typeof(MainWindow));
                     // 模式切换, 停止电影模式调取声音节奏
                     StopCinematicMode();
                     DefaultButton.IsEnabled = true;
-                    Style resource2 = (Style)FindResource("NoHoverButtonStyle");
-                    DefaultButton.Style = resource2;
+                    DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
 
                     // 彩虹模式光效
                     RainbowLightBar.Visibility = Visibility.Hidden;
@@ -573,8 +570,7 @@ typeof(MainWindow));
                     // 模式切换, 停止电影模式调取声音节奏
                     StopCinematicMode();
                     DefaultButton.IsEnabled = true;
-                    Style resource3 = (Style)FindResource("NoHoverButtonStyle");
-                    DefaultButton.Style = resource3;
+                    DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
 
                     // 彩虹模式光效
                     RainbowLightBar.Visibility = Visibility.Hidden;
@@ -633,8 +629,7 @@ typeof(MainWindow));
                     StartCinematicMode();
                     UpdateCinematicProgressLightLabel(CinematicLightBar.Value);
                     DefaultButton.IsEnabled = true;
-                    Style resource4 = (Style)FindResource("NoHoverButtonStyle");
-                    DefaultButton.Style = resource4;
+                    DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
 
                     // 彩虹模式光效
                     RainbowLightBar.Visibility = Visibility.Hidden;
@@ -694,8 +689,7 @@ typeof(MainWindow));
                     // 模式切换, 停止电影模式调取声音节奏
                     StopCinematicMode();
                     DefaultButton.IsEnabled = true;
-                    Style resource5 = (Style)FindResource("NoHoverButtonStyle");
-                    DefaultButton.Style = resource5;
+                    DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
 
                     // 彩虹模式光效
                     RainbowLightBar.Visibility = Visibility.Hidden;
@@ -1084,8 +1078,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
 
 
@@ -1110,8 +1103,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
 
         }
@@ -1135,8 +1127,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
 
         }
@@ -1161,8 +1152,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
 
         }
@@ -1187,8 +1177,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
 
         }
@@ -1212,8 +1201,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
         }
 
@@ -1730,8 +1718,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
         }
 
@@ -1754,8 +1741,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
         }
 
@@ -1779,8 +1765,7 @@ typeof(MainWindow));
             else
             {
                 DefaultButton.IsEnabled = true;
-                Style resource = (Style)FindResource("NoHoverButtonStyle");
-                DefaultButton.Style = resource;
+                DefaultButton.Style = (Style)FindResource("NoHoverButtonStyle");
             }
         }
 
@@ -1791,8 +1776,7 @@ typeof(MainWindow));
         /// </summary>
         private void SetRainbowSpeedDouble(double speed)
         {
-            byte brightness = (byte)(255 - (255 * speed / 100));
-            SetRainbowSpeed(brightness);
+            SetRainbowSpeed((byte)(255 - (255 * speed / 100)));
         }
 
         /// <summary>
@@ -1828,8 +1812,7 @@ typeof(MainWindow));
         private void SetRunwaySpeedDouble(double speed)
         {
             int speedOut = (int)(100 - speed);
-            byte brightness = (byte)speedOut;
-            SetRunwaySpeed(brightness);
+            SetRunwaySpeed((byte)speedOut);
         }
 
         /// <summary>
@@ -2086,8 +2069,7 @@ typeof(MainWindow));
             RainbowSpeedBar.Value = 50;
 
             DefaultButton.IsEnabled = false;
-            Style resource = (Style)FindResource("DefaultButtonStyle");
-            DefaultButton.Style = resource;
+            DefaultButton.Style = (Style)FindResource("DefaultButtonStyle");
         }
     }
 }
